@@ -15,6 +15,7 @@ namespace Soomla.Store.ValmeraAssets
         public GameObject DefaultSelectedChar;
         public Text GoldNumber;
         private GameObject RateBox, MessageBox, ExitGameBox;
+        private GameObject LikeBox, PleaseWaitBox, GiftCodeBox;
 
         private int PlayerGold;
         private int StoreGold, StoreOriGold;
@@ -26,6 +27,7 @@ namespace Soomla.Store.ValmeraAssets
         
 		void Awake()
         {
+            SoomlaStore.Initialize(new StoreAssets());
         }
         void OnEnable()
         {
@@ -56,6 +58,9 @@ namespace Soomla.Store.ValmeraAssets
             RateBox = GameObject.Find("RateBox").gameObject;
             MessageBox = GameObject.Find("MessageBox").gameObject;
             ExitGameBox = GameObject.Find("ExitGameBox").gameObject;
+            LikeBox = GameObject.Find("LikeBox").gameObject;
+            PleaseWaitBox = GameObject.Find("PleaseWaitBox").gameObject;
+            GiftCodeBox = GameObject.Find("GiftCodeBox").gameObject;
             CloseBox();
 
             StoreOriGold = StoreInventory.GetItemBalance("gold_currency_id");
@@ -188,9 +193,14 @@ namespace Soomla.Store.ValmeraAssets
 
         public void ShowPleaseWaitBox(string TextMessage)
         {
+            CloseBox();
+            PleaseWaitBox.SetActive(true);
+            GameObject.Find("PleaseWaitBox/Box/TextMess").GetComponent<Text>().text = TextMessage;
         }
         public void GiftCodeBoxShow()
         {
+            CloseBox();
+            GiftCodeBox.SetActive(true);
         }
      
 
@@ -213,6 +223,8 @@ namespace Soomla.Store.ValmeraAssets
         }
         public void LikeBoxShowToGetFreeChar(string CharID)
         {
+            LikeBox.SetActive(true);
+            FreeCharID = CharID;
         }
 
         public void RateGame()
