@@ -9,7 +9,7 @@ var shop = ShopScene.Load();
 Engine.Frame(0.1f);
 Show();
 string line;
-while (Application.loadedLevelName == "shop" && (line = Console.ReadLine()) != null)
+while ((line = Console.ReadLine()) != null)
 {
     var words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
     if (words.Length == 0) continue;
