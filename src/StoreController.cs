@@ -55,12 +55,12 @@ namespace Soomla.Store.ValmeraAssets
                 PlayerGold = PlayerPrefs.GetInt("Gold");
             }
 
-            RateBox = GameObject.Find("RateBox").gameObject;
-            MessageBox = GameObject.Find("MessageBox").gameObject;
-            ExitGameBox = GameObject.Find("ExitGameBox").gameObject;
-            LikeBox = GameObject.Find("LikeBox").gameObject;
-            PleaseWaitBox = GameObject.Find("PleaseWaitBox").gameObject;
-            GiftCodeBox = GameObject.Find("GiftCodeBox").gameObject;
+            RateBox = GameObject.Find("RateBox");
+            MessageBox = GameObject.Find("MessageBox");
+            ExitGameBox = GameObject.Find("ExitGameBox");
+            LikeBox = GameObject.Find("LikeBox");
+            PleaseWaitBox = GameObject.Find("PleaseWaitBox");
+            GiftCodeBox = GameObject.Find("GiftCodeBox");
             CloseBox();
 
             StoreOriGold = StoreInventory.GetItemBalance("gold_currency_id");

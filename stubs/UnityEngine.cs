@@ -42,7 +42,6 @@ namespace UnityEngine
         readonly List<Component> components = new();
         public readonly Transform transform;
         public bool activeSelf = true;
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         string path => transform.parent?.gameObject.path + "/" + name;
 
