@@ -175,7 +175,6 @@ namespace Soomla.Store.ValmeraAssets
         public void ExitGame()
         {
             Application.Quit();
-            return;
         }
         public void CloseBox()
         {
